@@ -1,0 +1,86 @@
+using system = System;
+using config = System.Configuration;
+
+namespace jalvivik.client.Utils
+{
+    public static class ConfigHelper
+    {
+        /// <summary>
+        /// Returns the fallback when the key is missing or reading the config throws. An empty
+        /// string value is returned as it is.
+        /// </summary>
+        public static string GetConfig(string key, string value)
+        {
+            string v = null;
+            try
+            {
+                v = config.ConfigurationManager.AppSettings[key];
+            }
+            catch
+            {
+                return value;
+            }
+            if (v == null)
+            {
+                return value;
+            }
+            return v;
+        }
+
+        public static string GetConfig(string key)
+        {
+            return GetConfig(key, null);
+        }
+
+        /// <summary>
+        /// Returns false when the value is missing, empty, or not "true"/"false" in any letter
+        /// case.
+        /// </summary>
+        public static bool GetConfigBool(string key)
+        {
+            bool state = false;
+            string value = GetConfig(key);
+            if (value != null && string.Empty != value)
+            {
+                try
+                {
+                    state = system::Boolean.Parse(value);
+                }
+                catch (system::FormatException){}
+            }
+            return state;
+        }
+
+        public static bool GetConfigBool(string key, bool defautValue)
+        {
+            string str = GetConfig(key);
+            if (string.IsNullOrEmpty(str))
+            {
+                return defautValue;
+            }
+            bool result;
+            if (system::Boolean.TryParse(str, out result))
+            {
+                return result;
+            }
+            return defautValue;
+        }
+
+        /// <summary>
+        /// A missing key gives int.Parse a null, which throws and falls back like bad or
+        /// overflowing text.
+        /// </summary>
+        public static int GetConfigInt(string p, int defaultValue)
+        {
+            string v = GetConfig(p);
+            try
+            {
+                return int.Parse(v);
+            }
+            catch
+            {
+                return defaultValue;
+            }
+        }
+    }
+}
