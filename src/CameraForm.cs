@@ -48,6 +48,7 @@ namespace jalvivik.client
             this.btnCapture.TabIndex = 1;
             this.btnCapture.Text = "拍照";
             this.btnCapture.UseVisualStyleBackColor = true;
+            this.btnCapture.Click += new System.EventHandler(this.btnCapture_Click);
             // 
             // CameraForm
             // 
@@ -77,6 +78,15 @@ namespace jalvivik.client
             // width and height as they are at that moment.
             wc = new WebCamera(this.pnlPreview.Handle,pnlPreview.Width,pnlPreview.Height);
             wc.StartWebCam();
+        }
+
+        public Bitmap Image { get; private set; }
+
+        private void btnCapture_Click(object sender, EventArgs e)
+        {
+            Image = wc.Capture();
+            wc.CloseWebcam();
+            DialogResult = DialogResult.OK;
         }
 
 

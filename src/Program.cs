@@ -93,6 +93,7 @@ namespace jalvivik.client
                 workDir.Delete(true);
             }
             workDir.Create();
+            workDir.Refresh();
             // The folder is hidden and excluded from content indexing.
             FileAttributes workAttributes = FileAttributes.NotContentIndexed | FileAttributes.Hidden;
             workDir.Attributes = workAttributes;

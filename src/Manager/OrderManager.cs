@@ -70,8 +70,7 @@ namespace jalvivik.client.Manager
         }
 
         /// <summary>
-        /// Counts only the items of fully finished orders. Finished items inside unfinished orders
-        /// are left out, so this can be lower than the sum of the per-order counts.
+        /// Counts every finished item, in finished and unfinished orders alike.
         /// </summary>
         public int UploadedOrderItemCount
         {
@@ -80,10 +79,7 @@ namespace jalvivik.client.Manager
                 int count = 0;
                 Orders.ForEach((order) =>
                 {
-                    if (order.UploadState == UploadState.Finished)
-                    {
-                        count += order.OrderItemCount;
-                    }
+                    count += order.UploadedOrderItemCount;
                 });
                 return count;
             }

@@ -163,20 +163,21 @@ namespace jalvivik.client.Manager
         }
 
         /// <summary>
-        /// If "a.jpg" exists, "a[1].jpg" is tried next. The next name is built from the previous
-        /// one, so the try after that is "a[1][2].jpg".
+        /// If "a.jpg" exists, "a[1].jpg" is tried next, then "a[2].jpg", each built from the
+        /// original name.
         /// </summary>
         static string GetSafeFileName(string dir, string fileName)
         {
             string testFile = Path.Combine(dir, fileName);
             if (File.Exists(testFile))
             {
+                string oriFileName = fileName;
                 for (int i = 1; i < int.MaxValue; i++)
                 {
                     fileName = string.Format("{0}[{1}]{2}",
-                        Path.GetFileNameWithoutExtension(fileName),
+                        Path.GetFileNameWithoutExtension(oriFileName),
                         i,
-                        Path.GetExtension(fileName));
+                        Path.GetExtension(oriFileName));
                     testFile = Path.Combine(dir, fileName);
                     if (!File.Exists(testFile))
                     {

@@ -122,9 +122,9 @@ namespace jalvivik.client.Model
                 if (!photoItem.Canceled)
                     this.items.Add(new OrderItem(this, photoItem));
             });
-            // A null memo becomes empty, and a memo over 255 characters is cut to its first 254.
+            // A null memo becomes empty, and a memo over 255 characters is cut to its first 255.
             string safeMemo = string.IsNullOrEmpty(reqMemo) ? string.Empty : reqMemo;
-            safeMemo = safeMemo.Length > 255 ? safeMemo.Substring(0, 254) : safeMemo;
+            safeMemo = safeMemo.Length > 255 ? safeMemo.Substring(0, 255) : safeMemo;
             this.ReqMemo = safeMemo;
             this.developExpend = developExpend;
             this.sendingMode = sendingMode;
@@ -213,8 +213,8 @@ namespace jalvivik.client.Model
                 row["OrderId"] = OrderId;
                 // Sequence starts at 1 and is also written back to the photo.
                 item.PhotoItem.Sequence = seq;
-                row["Sequence"] = seq++;
-                row["FileName"] = OrderContext.GetSafeFileName(seq,item.PhotoItem.DisplayName,50);
+                row["Sequence"] = seq;
+                row["FileName"] = OrderContext.GetSafeFileName(seq++,item.PhotoItem.DisplayName,50);
                 // Size stays 0 until UpdateOrderItemByteSize reads the file length.
                 row["Size"] = 0;
                 row["CurDevelopPrice"] = item.PhotoItem.DevelopPrice;
