@@ -454,17 +454,17 @@ namespace jalvivik.client
             // colOrderName
             // 
             this.colOrderName.Text = "订单名称";
-            this.colOrderName.Width = 170;
+            this.colOrderName.Width = 190;
             // 
             // colUploadState
             // 
             this.colUploadState.Text = "状态";
-            this.colUploadState.Width = 80;
+            this.colUploadState.Width = 70;
             // 
             // colProgress
             // 
             this.colProgress.Text = "进度";
-            this.colProgress.Width = 60;
+            this.colProgress.Width = 50;
             // 
             // colSize
             // 

@@ -11,10 +11,7 @@ using Xunit;
 
 namespace jalvivik.client.Tests
 {
-    /// <summary>
-    /// 在本进程中启动服务替身(地址取自 ClientService.Url)，注册一个客户并登录，签名放进 GlobalsHelper.Sign。
-    /// 其他要用服务的测试类加上 [Collection("ClientService")] 共用它。
-    /// </summary>
+    // 在本进程中启动服务替身(地址取自 ClientService.Url)，注册一个客户并登录；用服务的测试类都加 [Collection("ClientService")]
     public class ClientServiceFixture
     {
         public const string Password = "secret1";
@@ -27,19 +24,10 @@ namespace jalvivik.client.Tests
         {
             BaseUrl = new Uri(ConfigHelper.GetConfig("ClientService.Url")).GetLeftPart(UriPartial.Authority) + "/";
             ClientServiceStub.Program.Start(BaseUrl);
-            try { File.AppendAllText("/tmp/dbg.log", "cfg1 " + System.Configuration.ConfigurationManager.AppSettings["ClientService.Url"] + "\n"); } catch (Exception ex) { File.AppendAllText("/tmp/dbg.log", "cfg1 " + ex + "\n"); }
-            GlobalsHelper.GetCustomerRegInfoTable(CustomerRegInfo.NewCustomer);
-            try { File.AppendAllText("/tmp/dbg.log", "cfg2 " + System.Configuration.ConfigurationManager.AppSettings["ClientService.Url"] + "\n"); } catch (Exception ex) { File.AppendAllText("/tmp/dbg.log", "cfg2 " + ex + "\n"); }
-            string r = Register(LoginName);
+            Assert.Equal(string.Empty, Register(LoginName));
             GlobalsHelper.Sign = ClientServiceHelper.Login(LoginName, Password);
-            File.AppendAllText("/tmp/dbg.log", "reg=[" + r + "] sign=[" + GlobalsHelper.Sign + "]\n");
-            foreach (int size in new[] { 10, 1000, 3000, 8000 }) { var nv = new System.Collections.Specialized.NameValueCollection(); nv.Add("loginName", new string('a', size)); nv.Add("password", "p");
-              try { File.AppendAllText("/tmp/dbg.log", size + " [" + Encoding.UTF8.GetString(new WebClient().UploadValues(BaseUrl + "ClientService/Login", "POST", nv)) + "]\n"); } catch (Exception ex) { File.AppendAllText("/tmp/dbg.log", ex + "\n"); } }
         }
 
-        /// <summary>
-        /// 像 RegForm 那样填写 NewCustomer 并提交，返回服务的错误信息。
-        /// </summary>
         public string Register(string loginName)
         {
             DataTable table = GlobalsHelper.GetCustomerRegInfoTable(CustomerRegInfo.NewCustomer);
@@ -72,7 +60,7 @@ namespace jalvivik.client.Tests
         }
 
         [Fact]
-        public void GlobalsHelper_gives_the_signed_in_customers_start_up_info()
+        public void GlobalsHelper_gives_the_customers_start_up_info()
         {
             Assert.Equal(fixture.LoginName, GlobalsHelper.Customer.LoginName);
             Assert.Equal("普通会员", GlobalsHelper.Customer.RankName);
@@ -119,7 +107,7 @@ namespace jalvivik.client.Tests
         }
 
         [Fact]
-        public void A_store_code_narrows_the_registration_set_to_that_store()
+        public void A_store_code_narrows_the_registration_set()
         {
             DataSet set = ClientServiceHelper.GetCustomerRegInfoSet("S004");
             Assert.Equal(new[] { "GD" }, Codes(set.Tables["Province"].DefaultView, "ProvinceCode"));
@@ -129,7 +117,7 @@ namespace jalvivik.client.Tests
         }
 
         [Fact]
-        public void VerifyOrderTerms_offers_the_sending_modes_the_expend_reaches()
+        public void VerifyOrderTerms_offers_the_modes_the_expend_reaches()
         {
             DataSet terms = GlobalsHelper.VerifyOrderTerms(15m);
             Assert.Equal(new[] { "门市自取", "平邮" }, GlobalsHelper.GetSendingModes(terms).Select(mode => mode.Name));
@@ -139,7 +127,7 @@ namespace jalvivik.client.Tests
         }
 
         [Fact]
-        public void An_order_needs_its_files_and_the_balance_is_remittances_less_orders()
+        public void Order_needs_its_files_and_balance_is_remittances_less_orders()
         {
             decimal before = GlobalsHelper.GetCustomerTerm(GlobalsHelper.VerifyOrderTerms(0m)).Balance;
             GlobalsHelper.AddRemitRecord(100m, DateTime.Today, "银行转账");
@@ -152,7 +140,7 @@ namespace jalvivik.client.Tests
             AddRow(order, "OrderFund", "OrderFundId", Guid.NewGuid(), "OrderId", orderId, "TotalAmount", 12.5m);
             Assert.Equal("照片尚未上传完成：a.jpg", GlobalsHelper.CreateOrder(order));
 
-            // 文件内容里有换行和 "--"，分段解析不能被它截断
+            // 内容里的换行和 "--" 不能截断文件
             byte[] photo = Encoding.ASCII.GetBytes("JPEG\r\n--x\r\n\r\nend");
             Assert.Throws<WebException>(() => Upload(orderId, sid, "not-a-sign", photo));
             Upload(orderId, sid, GlobalsHelper.Sign, photo);
@@ -179,14 +167,12 @@ namespace jalvivik.client.Tests
             set.Tables[table].Rows.Add(row);
         }
 
-        /// <summary>
-        /// 像客户端那样把照片连同 OrderItem 的参数以 multipart/form-data 上传到存储主机。
-        /// </summary>
+        // 照片连同 OrderItem 的参数以 multipart/form-data 上传
         private static void Upload(Guid orderId, string sid, string sign, byte[] photo)
         {
             string boundary = "----" + Guid.NewGuid().ToString("N");
             string[] fields = { "oid", orderId.ToString("N"), "cid", GlobalsHelper.Customer.CustomerId.ToString("N"),
-                "sid", sid, "sign", sign, "udate", "240520", "NeatUpload_PostBackID", Guid.NewGuid().ToString("N") };
+                "sid", sid, "sign", sign, "udate", "240520", "NeatUpload_PostBackID", "1" };
             StringBuilder head = new StringBuilder();
             for (int i = 0; i < fields.Length; i += 2)
             {

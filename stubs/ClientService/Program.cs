@@ -9,10 +9,10 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Net;
+using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 
 namespace ClientServiceStub
 {
@@ -56,12 +56,11 @@ namespace ClientServiceStub
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    File.AppendAllText("/tmp/srv.log", "GETCTX " + ex + "\n");
                     return; // 监听已停止
                 }
-                try { Handle(context); } catch (Exception ex) { File.AppendAllText("/tmp/srv.log", "EXC " + ex + "\n"); }
+                Handle(context);
             }
         }
 
@@ -77,8 +76,7 @@ namespace ClientServiceStub
             {
                 if (post && path.StartsWith("/ClientService/", StringComparison.Ordinal))
                 {
-                    string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-                    result = Service.Call(path.Substring("/ClientService/".Length), HttpUtility.ParseQueryString(body, Encoding.UTF8));
+                    result = Service.Call(path.Substring("/ClientService/".Length), ReadForm(request));
                     type = result is DataSet ? "text/xml" : type;
                 }
                 else if (post && path.StartsWith("/upload/", StringComparison.Ordinal))
@@ -119,7 +117,6 @@ namespace ClientServiceStub
                 bytes = stream.ToArray();
             }
             bytes = bytes ?? Encoding.UTF8.GetBytes(Convert.ToString(result));
-            File.AppendAllText("/tmp/srv.log", AppDomain.CurrentDomain.FriendlyName + " " + path + " " + status + " " + bytes.Length + " " + Encoding.UTF8.GetString(bytes).Substring(0, Math.Min(60, bytes.Length)) + "\n");
             HttpListenerResponse response = context.Response;
             response.StatusCode = status;
             response.ContentType = type.StartsWith("text/", StringComparison.Ordinal) ? type + "; charset=utf-8" : type;
@@ -133,6 +130,25 @@ namespace ClientServiceStub
             {
                 // 客户端已断开
             }
+        }
+
+        /// <summary>
+        /// 读 application/x-www-form-urlencoded 的表单。不用 System.Web 的 HttpUtility：Mono 中它会改动
+        /// 本进程的配置系统，同一进程里的客户端随后就读不到 appSettings。
+        /// </summary>
+        private static NameValueCollection ReadForm(HttpListenerRequest request)
+        {
+            NameValueCollection form = new NameValueCollection();
+            string body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
+            foreach (string pair in body.Split('&'))
+            {
+                int equal = pair.IndexOf('=');
+                if (equal > 0)
+                {
+                    form.Add(WebUtility.UrlDecode(pair.Substring(0, equal)), WebUtility.UrlDecode(pair.Substring(equal + 1)));
+                }
+            }
+            return form;
         }
 
         /// <summary>
@@ -278,7 +294,7 @@ namespace ClientServiceStub
             StringBuilder html = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>乐印冲印</title></head><body>");
             foreach (string line in lines)
             {
-                html.Append("<p>").Append(WebUtility.HtmlEncode(line)).Append("</p>");
+                html.Append("<p>").Append(SecurityElement.Escape(line)).Append("</p>");
             }
             return html.Append("</body></html>").ToString();
         }

@@ -111,12 +111,16 @@ namespace jalvivik.shared.ws
             {
                 values.Add(nameValues[i], nameValues[i + 1] ?? string.Empty);
             }
-            string url = ConfigHelper.GetConfig("ClientService.Url", string.Empty).TrimEnd('/') + "/" + method;
+            string url = ConfigHelper.GetConfig("ClientService.Url", string.Empty);
+            if (!url.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+            {
+                // 没有地址时 WebClient 会把它当作本地文件路径
+                throw new ApplicationException("ClientService.Url is not configured");
+            }
+            url = url.TrimEnd('/') + "/" + method;
             using (WebClient client = new WebClient())
             {
-                byte[] res = client.UploadValues(url, "POST", values);
-                System.IO.File.AppendAllText("/tmp/dbg.log", "helper " + url + " " + res.Length + " " + string.Join(",", values.AllKeys) + "\n");
-                return res;
+                return client.UploadValues(url, "POST", values);
             }
         }
     }
