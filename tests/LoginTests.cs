@@ -12,7 +12,7 @@ namespace jalvivik.client.Tests
     {
         /// <summary>
         /// 注册 → RegForm 提交 → 登录框取回登录名和密码；错误密码弹出提示并留下；正确密码设签名并关闭。
-        /// 消息框由计时器关掉并计数；签名最后还原为夹具客户的。
+        /// 消息框由计时器按“确定”关掉并计数；签名最后还原为夹具客户的。
         /// </summary>
         [Fact]
         public void LoginForm_registers_through_RegForm_refuses_a_wrong_password_and_logs_in()
@@ -31,7 +31,7 @@ namespace jalvivik.client.Tests
                 if (message != null)
                 {
                     messages++;
-                    message.Close();
+                    message.DialogResult = DialogResult.OK;
                 }
                 else if (reg != null && !submitted)
                 {
@@ -74,6 +74,14 @@ namespace jalvivik.client.Tests
             }
         }
 
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+    }
+
+    public class ValidHelperTests
+    {
         [Fact]
         public void ValidHelper_keeps_the_rules_RegForm_states()
         {
@@ -89,11 +97,6 @@ namespace jalvivik.client.Tests
             Assert.False(ValidHelper.IsPhone("010 12345678") || ValidHelper.IsPhone("010-123"));
             Assert.True(ValidHelper.IsMobile("13800000000"));
             Assert.False(ValidHelper.IsMobile("1380000000") || ValidHelper.IsMobile("138000000001"));
-        }
-
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true)[0];
         }
     }
 }
