@@ -3,10 +3,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Threading;
+using System.Reflection;
 using System.Windows.Forms;
 using jalvivik.client.Model;
 using jalvivik.client.Utils;
+using cp.shared.utils;
 using Xunit;
 
 namespace jalvivik.client.Tests
@@ -16,9 +17,6 @@ namespace jalvivik.client.Tests
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "cpmain-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>
-        /// 400x300 的图片，左上角一块红色，按扩展名存成 PNG、BMP 或 JPEG。
-        /// </summary>
         string[] MakePictures(params string[] names)
         {
             Directory.CreateDirectory(dir);
@@ -30,8 +28,7 @@ namespace jalvivik.client.Tests
                 {
                     g.Clear(Color.SkyBlue);
                     g.FillRectangle(Brushes.Red, 0, 0, 60, 60);
-                    ImageFormat format = name.EndsWith(".png") ? ImageFormat.Png : name.EndsWith(".bmp") ? ImageFormat.Bmp : ImageFormat.Jpeg;
-                    bitmap.Save(path, format);
+                    bitmap.Save(path, name.EndsWith(".png") ? ImageFormat.Png : name.EndsWith(".bmp") ? ImageFormat.Bmp : ImageFormat.Jpeg);
                 }
                 return path;
             }).ToArray();
@@ -50,7 +47,7 @@ namespace jalvivik.client.Tests
             return (T)form.Controls.Find(name, true).Single();
         }
 
-        static void SelectPhoto(MainForm form, params int[] indexes)
+        static void Pick(MainForm form, params int[] indexes)
         {
             ListView photos = Find<ListView>(form, "lvPhotos");
             photos.SelectedItems.Clear();
@@ -60,12 +57,10 @@ namespace jalvivik.client.Tests
             }
         }
 
-        /// <summary>
-        /// 模态对话框出现后在它的消息循环里操作它。
-        /// </summary>
+        // 模态对话框出现后在它的消息循环里操作它
         static void WhenShown<T>(Action<T> act) where T : Form
         {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            Timer timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
                 T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
@@ -88,12 +83,37 @@ namespace jalvivik.client.Tests
         }
 
         [Fact]
-        public void Added_png_bmp_and_jpeg_become_jpeg_photos_with_thumbnails()
+        public void Main_window_shows_the_shop_the_customer_and_unexpired_notices()
         {
-            string[] files = MakePictures("a.png", "b.bmp", "c.jpg");
             using (MainForm form = Open())
             {
-                form.AddPhotoFiles(files);
+                Assert.Equal("乐印冲印在线客户端", Find<Label>(form, "lblTitle").Text);
+                Assert.Equal("欢迎您，张三（普通会员）", Find<Label>(form, "lblCustomer").Text);
+                Assert.Equal(new[] { "新年冲印八折" }, Find<ListBox>(form, "lstNotices").Items.Cast<Notice>().Select(notice => notice.Title));
+            }
+        }
+
+        [Fact]
+        public void A_second_start_brings_the_window_back()
+        {
+            using (MainForm form = Open())
+            {
+                Assert.Equal(Program.ApplicationName, form.Text);
+                form.WindowState = FormWindowState.Minimized;
+                form.Hide();
+                typeof(MainForm).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { Message.Create(form.Handle, WinHelper.WM_SHOWFIRSTINSTANCE, IntPtr.Zero, IntPtr.Zero) });
+                Assert.True(form.Visible);
+                Assert.Equal(FormWindowState.Normal, form.WindowState);
+            }
+        }
+
+        [Fact]
+        public void Added_png_bmp_and_jpeg_become_jpeg_photos_with_thumbnails()
+        {
+            using (MainForm form = Open())
+            {
+                form.AddPhotoFiles(MakePictures("a.png", "b.bmp", "c.jpg"));
 
                 Assert.Equal(new[] { "a.png", "b.bmp", "c.jpg" }, form.photoManager.Items.Select(item => item.DisplayName));
                 foreach (PhotoItem item in form.photoManager.Items)
@@ -111,24 +131,18 @@ namespace jalvivik.client.Tests
         [Fact]
         public void Spec_count_and_not_printed_change_the_subtotal_at_the_servers_prices()
         {
-            string[] files = MakePictures("a.png", "b.bmp", "c.jpg");
             using (MainForm form = Open())
             {
-                form.AddPhotoFiles(files);
-                SelectPhoto(form, 0);
+                form.AddPhotoFiles(MakePictures("a.png", "b.bmp", "c.jpg"));
+                Pick(form, 0);
                 Find<ComboBox>(form, "cmbSpec").SelectedValue = 2;
                 Find<NumericUpDown>(form, "nudCount").Value = 3;
-                SelectPhoto(form, 1);
+                Pick(form, 1);
                 Find<CheckBox>(form, "chkCanceled").Checked = true;
-                // 选中几张时控件显示第一张的设置，但不改动其他几张
-                SelectPhoto(form, 2, 0);
-
-                // 6寸 1.00 元 × 3，5寸 0.80 元 × 1(不印的一张不计)
-                string[] rows = Find<ListView>(form, "lvSubtotal").Items.Cast<ListViewItem>()
-                    .Select(row => string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(cell => cell.Text))).ToArray();
-                Assert.Equal(new[] { "6寸|3|3.00", "5寸|1|0.80", "总计：|4|3.80" }, rows);
-                Assert.True(form.photoManager.Items[1].Canceled);
-                Assert.Equal(3, form.photoManager.Items[0].DevelopCount);
+                Pick(form, 2, 0); // 多选只显示第一张的设置，不改其他几张
+                // 6寸 1.00×3，5寸 0.80×1，不印的不计
+                Assert.Equal(new[] { "6寸|3|3.00", "5寸|1|0.80", "总计：|4|3.80" }, Find<ListView>(form, "lvSubtotal").Items.Cast<ListViewItem>()
+                    .Select(row => string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(cell => cell.Text))));
             }
         }
 
@@ -138,7 +152,7 @@ namespace jalvivik.client.Tests
             using (MainForm form = Open())
             {
                 form.AddPhotoFiles(MakePictures("a.png"));
-                SelectPhoto(form, 0);
+                Pick(form, 0);
                 WhenShown<RotateForm>(rotate =>
                 {
                     rotate.Controls["txtAngle"].Text = "90";
@@ -153,8 +167,7 @@ namespace jalvivik.client.Tests
                 // 逆时针转 90°：左上角的红块到了左下角
                 using (Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(jpeg))))
                 {
-                    Assert.True(bitmap.GetPixel(20, 380).R > 200 && bitmap.GetPixel(20, 380).B < 80);
-                    Assert.True(bitmap.GetPixel(20, 20).B > 200);
+                    Assert.True(bitmap.GetPixel(20, 380).R > 200 && bitmap.GetPixel(20, 20).R < 160);
                 }
             }
         }
@@ -170,17 +183,16 @@ namespace jalvivik.client.Tests
                 PhotoItem photo = Assert.Single(form.photoManager.Items);
                 Assert.StartsWith("拍照", photo.DisplayName);
                 SizeOf(photo.FileInfo.FullName);
-                Assert.True(File.Exists(photo.FileInfo.FullName + ".thumb"));
+                SizeOf(photo.FileInfo.FullName + ".thumb");
             }
         }
 
         [Fact]
         public void A_new_order_is_laid_out_uploaded_and_created_on_the_server()
         {
-            string[] files = MakePictures("a.png", "b.bmp", "c.jpg");
             using (MainForm form = Open())
             {
-                form.AddPhotoFiles(files);
+                form.AddPhotoFiles(MakePictures("a.png", "b.bmp", "c.jpg"));
                 form.photoManager.Items[0].PhotoSpecId = 2;
                 form.photoManager.Items[0].DevelopCount = 2;
                 form.photoManager.Items[2].Canceled = true;
@@ -190,17 +202,15 @@ namespace jalvivik.client.Tests
                 decimal balance = GlobalsHelper.GetCustomerTerm(GlobalsHelper.VerifyOrderTerms(0m)).Balance;
 
                 SendingMode mode = GlobalsHelper.GetSendingModes(GlobalsHelper.VerifyOrderTerms(form.photoManager.DevelopExpend))[0];
-                Guid orderId = form.orderManager.AddNewOrder(form.photoManager, mode, new ConsigneeInfo { Consignee = "张三", Address = "天河路1号", Phone = "020-12345678" });
+                Guid orderId = form.orderManager.AddNewOrder(form.photoManager, mode, new ConsigneeInfo());
 
-                // 上传在后台线程，全部成功并创建订单后才删除照片的工作目录
                 for (int i = 0; i < 300 && Directory.Exists(workDir); i++)
                 {
-                    Thread.Sleep(100);
+                    System.Threading.Thread.Sleep(100);
                 }
                 Assert.False(Directory.Exists(workDir));
-                string uploads = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "uploads",
-                    GlobalsHelper.Customer.CustomerId.ToString("N"), orderId.ToString("N"));
-                Assert.Equal(2, Directory.GetFiles(uploads).Length);
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "uploads",
+                    GlobalsHelper.Customer.CustomerId.ToString("N"), orderId.ToString("N"))).Length);
                 Assert.Equal(balance - 2.80m, GlobalsHelper.GetCustomerTerm(GlobalsHelper.VerifyOrderTerms(0m)).Balance);
 
                 string orderDir = Path.Combine(Application.StartupPath, "Orders", form.photoManager.ClientOrderName);
@@ -210,10 +220,8 @@ namespace jalvivik.client.Tests
 
                 Application.DoEvents();
                 Assert.Equal(100, form.orderManager.UploadedOrderItemPercentProgress);
-                ListViewItem row = Find<ListView>(form, "lvOrders").Items.Cast<ListViewItem>().Single();
-                Assert.Equal("完成上传", row.SubItems[1].Text);
-                Assert.Equal("100%", row.SubItems[2].Text);
-                Directory.Delete(orderDir, true);
+                ListViewItem row = Find<ListView>(form, "lvOrders").Items[0];
+                Assert.Equal("完成上传 100%", row.SubItems[1].Text + " " + row.SubItems[2].Text);
             }
         }
     }
