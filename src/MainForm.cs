@@ -608,7 +608,7 @@ namespace jalvivik.client
             Notice notice = (Notice)this.lstNotices.SelectedItem;
             if (notice != null)
             {
-                Process.Start(notice.Url);
+                OpenUrl(notice.Url);
             }
         }
 
@@ -948,7 +948,7 @@ namespace jalvivik.client
         private void mnuCustomerSrvWebPage_Click(object sender, EventArgs e)
         {
             CustomerSrvWebPageUrlType urlType = (CustomerSrvWebPageUrlType)((ToolStripItem)sender).Tag;
-            Process.Start(GlobalsHelper.GetCustomerSrvWebPageUrl(urlType, null).ToString());
+            OpenUrl(GlobalsHelper.GetCustomerSrvWebPageUrl(urlType, null).ToString());
         }
 
         private void mnuOnlineCharge_Click(object sender, EventArgs e)
@@ -958,14 +958,32 @@ namespace jalvivik.client
                 if (chargeForm.ShowDialog(this) == DialogResult.OK)
                 {
                     Uri url = GlobalsHelper.GetDevMgtWebPageUrl(DevMgtWebPageUrlType.OnlineCharge, new NameValueCollection { { "amount", chargeForm.Amount.ToString() } });
-                    Process.Start(url.ToString());
+                    OpenUrl(url.ToString());
                 }
             }
         }
 
         private void mnuRemit_Click(object sender, EventArgs e)
         {
-            new RemitForm().ShowDialog(this);
+            using (RemitForm remitForm = new RemitForm())
+            {
+                remitForm.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// 在浏览器中打开；Mono 的 Process.Start(url) 找不到打开它的程序时，交给 xdg-open。
+        /// </summary>
+        private static void OpenUrl(string url)
+        {
+            try
+            {
+                Process.Start(url);
+            }
+            catch (Win32Exception)
+            {
+                Process.Start("xdg-open", url);
+            }
         }
 
         #endregion
