@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
-namespace tests
+namespace jalvivik.client.Tests
 {
     public class ProgramTests
     {
