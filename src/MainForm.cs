@@ -635,7 +635,17 @@ namespace jalvivik.client
         {
             foreach (string fileName in fileNames)
             {
-                string jpegFile = ImageHelper.ConvertToJpeg(fileName, Path.Combine(Application.StartupPath, "Work", ImageHelper.GetTempPath(fileName)));
+                string jpegFile;
+                try
+                {
+                    jpegFile = ImageHelper.ConvertToJpeg(fileName, Path.Combine(Application.StartupPath, "Work", ImageHelper.GetTempPath(fileName)));
+                }
+                catch (NullReferenceException)
+                {
+                    // ConvertToJpeg throws this when FreeImage can't open the file.
+                    MessageBox.Show(this, "无法打开照片：" + fileName, "添加照片", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    continue;
+                }
                 PhotoItem photoItem = new PhotoItem(this.photoManager);
                 photoItem.DisplayName = Path.GetFileName(fileName);
                 photoItem.SourceFileInfo = new FileInfo(fileName);

@@ -85,8 +85,7 @@ namespace jalvivik.client
         {
             //0、创建工作目录
             string currentWorkPath = Path.Combine(Application.StartupPath, "Work");
-            // Work is deleted with all its contents on every start. Anything stored under Work,
-            // including Work\Reserved, does not survive a restart.
+            // Work is deleted with all its contents on every start.
             DirectoryInfo workDir = new DirectoryInfo(currentWorkPath);
             if (workDir.Exists)
             {

@@ -143,7 +143,15 @@ namespace jalvivik.client
 
         private void btnYes_Click(object sender, EventArgs e)
         {
-            GlobalsHelper.AddRemitRecord(this.nudAmount.Value, this.dtpTransferDate.Value.Date, this.txtMemo.Text);
+            try
+            {
+                GlobalsHelper.AddRemitRecord(this.nudAmount.Value, this.dtpTransferDate.Value.Date, this.txtMemo.Text);
+            }
+            catch (ApplicationException ex)
+            {
+                MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             this.DialogResult = DialogResult.OK;
             base.Close();
         }

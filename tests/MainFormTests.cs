@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -73,6 +74,22 @@ namespace jalvivik.client.Tests
             timer.Start();
         }
 
+        // 计时器按“确定”关掉消息框，并记下它们的标题
+        internal static Timer AnswerMessageBoxes(List<string> captions)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form message in Application.OpenForms.Cast<Form>().Where(f => f.GetType().DeclaringType == typeof(MessageBox)).ToArray())
+                {
+                    captions.Add(message.Text);
+                    message.DialogResult = DialogResult.OK;
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
         static Size SizeOf(string file)
         {
             using (Image image = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
@@ -113,8 +130,17 @@ namespace jalvivik.client.Tests
         {
             using (MainForm form = Open())
             {
-                form.AddPhotoFiles(MakePictures("a.png", "b.bmp", "c.jpg"));
+                string[] files = MakePictures("a.png", "b.bmp", "c.jpg");
+                // 不是图片的文件只被略过，并提示一次
+                string notes = Path.Combine(dir, "notes.jpg");
+                File.WriteAllText(notes, "not a picture");
+                List<string> captions = new List<string>();
+                using (AnswerMessageBoxes(captions))
+                {
+                    form.AddPhotoFiles(new[] { files[0], notes, files[1], files[2] });
+                }
 
+                Assert.Equal(new[] { "添加照片" }, captions);
                 Assert.Equal(new[] { "a.png", "b.bmp", "c.jpg" }, form.photoManager.Items.Select(item => item.DisplayName));
                 foreach (PhotoItem item in form.photoManager.Items)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
@@ -51,6 +52,16 @@ namespace jalvivik.client.Tests
 
             using (RemitForm remit = Open(new RemitForm()))
             {
+                // 金额为 0 时服务拒绝：提示后窗口留着，余额不变
+                List<string> captions = new List<string>();
+                using (MainFormTests.AnswerMessageBoxes(captions))
+                {
+                    Find<Button>(remit, "btnYes").PerformClick();
+                }
+                Assert.Equal(new[] { "汇款登记" }, captions);
+                Assert.Equal(DialogResult.None, remit.DialogResult);
+                Assert.True(remit.Visible);
+
                 Find<NumericUpDown>(remit, "nudAmount").Value = 100m;
                 Find<TextBox>(remit, "txtMemo").Text = "工行转账";
                 Find<Button>(remit, "btnYes").PerformClick();

@@ -66,7 +66,7 @@ namespace jalvivik.client.Tests
             NewPhoto(manager, "a.jpg").Canceled = true;
             NewPhoto(manager, "b.jpg");
             Guid orderId = Guid.NewGuid();
-            string reserved = Path.Combine(Path.Combine(Application.StartupPath, @"Work\Reserved"), orderId.ToString("N"));
+            string reserved = Path.Combine(Path.Combine(Application.StartupPath, "Reserved"), orderId.ToString("N"));
             Directory.CreateDirectory(reserved);
             File.WriteAllText(Path.Combine(reserved, "a.jpg"), "");
             File.WriteAllText(Path.Combine(reserved, "a[1].jpg"), "");

@@ -137,7 +137,7 @@ namespace jalvivik.client.Manager
                 // 保存不印的照片
                 string reservedRootDir = Path.Combine(
                     system::Windows.Forms.Application.StartupPath,
-                    @"Work\Reserved");
+                    "Reserved");
                 // "N" gives the 32 hex digits without dashes.
                 string curReservedDir = Path.Combine(reservedRootDir, string.Format("{0:N}", orderId));
                 if (!Directory.Exists(curReservedDir))

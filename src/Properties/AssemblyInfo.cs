@@ -3,8 +3,8 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 [assembly: AssemblyTitle("cpclient")]
-[assembly: AssemblyDescription("冲印泡泡客户端")]
-[assembly: AssemblyProduct("冲印泡泡")]
+[assembly: AssemblyDescription("照片冲印客户端")]
+[assembly: AssemblyProduct("照片冲印")]
 [assembly: ComVisible(false)]
 [assembly: InternalsVisibleTo("tests")]
 
