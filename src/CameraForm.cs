@@ -24,6 +24,11 @@ namespace jalvivik.client
             {
                 components.Dispose();
             }
+            // A form closed without a capture still has the webcam running, so it is closed here too.
+            if (disposing && wc != null)
+            {
+                wc.CloseWebcam();
+            }
             base.Dispose(disposing);
         }
 

@@ -721,6 +721,11 @@ namespace jalvivik.client
                 valid = false;
                 this.ValidMessage = "必须选择冲印店";
             }
+            else if (string.IsNullOrEmpty(txtUsername.Text.Trim()))
+            {
+                valid = false;
+                this.ValidMessage = "姓名必填";
+            }
             else if (!string.Equals(txtPassword.Text, txtConfirmPassword.Text))
             {
                 valid = false;

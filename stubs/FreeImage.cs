@@ -126,6 +126,19 @@ namespace FreeImageAPI
         }
 
         /// <summary>
+        /// As above; with unloadSource the source is unloaded once a new bitmap was made.
+        /// </summary>
+        public static FIBITMAP ConvertColorDepth(FIBITMAP dib, FREE_IMAGE_COLOR_DEPTH colorDepth, bool unloadSource)
+        {
+            FIBITMAP result = ConvertColorDepth(dib, colorDepth);
+            if (unloadSource && !result.IsNull && result.data != dib.data)
+            {
+                UnloadEx(ref dib);
+            }
+            return result;
+        }
+
+        /// <summary>
         /// Saves in the given format and depth; with unloadSource the bitmap is unloaded after.
         /// </summary>
         public static bool SaveEx(ref FIBITMAP dib, string filename, FREE_IMAGE_FORMAT format,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -151,6 +152,25 @@ namespace jalvivik.client.Tests
                     Assert.Equal(GlobalsHelper.GetDefaultPhotoSpec().PhotoSpecId, item.PhotoSpecId);
                 }
                 Assert.Equal(3, Find<ListView>(form, "lvPhotos").LargeImageList.Images.Count);
+
+                // 写不出 JPEG 时报错，不交回一个没写成的文件
+                string blocked = Path.Combine(dir, "blocked");
+                Directory.CreateDirectory(Path.Combine(blocked, "a.png.jpg"));
+                Assert.Throws<IOException>(() => ImageHelper.ConvertToJpeg(files[0], blocked));
+
+                // 转换后原位图即被释放：反复转换同一张 32 位 PNG，内存不随次数增长
+                string big = Path.Combine(dir, "big.png");
+                using (Bitmap bitmap = new Bitmap(2000, 1500))
+                {
+                    bitmap.Save(big, ImageFormat.Png);
+                }
+                ImageHelper.ConvertToJpeg(big, dir);
+                long before = Process.GetCurrentProcess().WorkingSet64;
+                for (int i = 0; i < 10; i++)
+                {
+                    ImageHelper.ConvertToJpeg(big, dir);
+                }
+                Assert.True(Process.GetCurrentProcess().WorkingSet64 - before < 60 * 1048576);
             }
         }
 
@@ -210,6 +230,14 @@ namespace jalvivik.client.Tests
                 Assert.StartsWith("拍照", photo.DisplayName);
                 SizeOf(photo.FileInfo.FullName);
                 SizeOf(photo.FileInfo.FullName + ".thumb");
+
+                // 不拍照就关掉窗体，摄像头也随之关闭
+                CameraForm closed = null;
+                WhenShown<CameraForm>(camera => { closed = camera; camera.Close(); });
+                form.CapturePhoto();
+                object webcam = typeof(CameraForm).GetField("wc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(closed);
+                Assert.False(((Timer)webcam.GetType().GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(webcam)).Enabled);
+                Assert.Single(form.photoManager.Items);
             }
         }
 

@@ -89,7 +89,10 @@ namespace jalvivik.client.Manager
         {
             get
             {
-
+                if (TotalOrderItemCount == 0)
+                {
+                    return 0;
+                }
                 return (int)(100 * ((double)UploadedOrderItemCount) / TotalOrderItemCount);
             }
         }

@@ -356,7 +356,10 @@ namespace jalvivik.client.Model
                 });
                 // Only finished items whose files still exist are counted, while the total also
                 // counts source files. For example, three 2 MB photos with one finished gives 33.
-                percent = (int)(100 * ((double)finishedLen) / this.TotalPhotoByteSize);
+                if (this.TotalPhotoByteSize > 0)
+                {
+                    percent = (int)(100 * ((double)finishedLen) / this.TotalPhotoByteSize);
+                }
                 return percent;
             }
         }

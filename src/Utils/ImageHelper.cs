@@ -38,8 +38,11 @@ namespace jalvivik.client.Utils
                     // Each image is written to a GIF stream and read back as a Bitmap, and the
                     // icon is made from that Bitmap's HICON.
                     imageList.Images[i].Save(imageMs, ImageFormat.Gif);
-                    Icon icon = Icon.FromHandle(new Bitmap(imageMs).GetHicon());
-                    icons.Add(icon);
+                    using (Bitmap bitmap = new Bitmap(imageMs))
+                    {
+                        Icon icon = Icon.FromHandle(bitmap.GetHicon());
+                        icons.Add(icon);
+                    }
                     imageMs.Close();
                 }
             }
@@ -210,22 +213,25 @@ namespace jalvivik.client.Utils
             }
 
             // bpp keeps the source depth, so the JPEG branch below can still tell whether the file
-            // was already 24-bit after any conversion.
+            // was already 24-bit after any conversion. The source bitmap is unloaded once converted.
             uint bpp = FreeImage.GetBPP(dib);
             if (bpp != 24)
             {
-                dib = FreeImage.ConvertColorDepth(dib,FREE_IMAGE_COLOR_DEPTH.FICD_24_BPP);
+                dib = FreeImage.ConvertColorDepth(dib,FREE_IMAGE_COLOR_DEPTH.FICD_24_BPP, true);
             }
 
             if (imageFormat != FREE_IMAGE_FORMAT.FIF_JPEG)
             {
                 // The last argument makes SaveEx unload dib after saving.
-                FreeImage.SaveEx(ref dib,
+                if (!FreeImage.SaveEx(ref dib,
                     destName,
                     FREE_IMAGE_FORMAT.FIF_JPEG,
                     FREE_IMAGE_SAVE_FLAGS.JPEG_QUALITYSUPERB,
                     FREE_IMAGE_COLOR_DEPTH.FICD_24_BPP,
-                    true);
+                    true))
+                {
+                    throw new IOException("can not save photo:" + destName);
+                }
 
             }
             else
