@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using system = System;
 using jalvivik.client.Model;
 using jalvivik.client.Utils;
 using cp.shared.utils;
@@ -28,7 +27,7 @@ namespace jalvivik.client
             string mutexName = string.Format("Global\\{0}", AssemblyGuid);
             // The flag is true only when this call created the mutex, which then belongs to this
             // instance.
-            system.Threading.Mutex applicationMutex = new system.Threading.Mutex(true, mutexName, out onlyApplicationInstance);
+            System.Threading.Mutex applicationMutex = new System.Threading.Mutex(true, mutexName, out onlyApplicationInstance);
             if (!onlyApplicationInstance)
             {
                 // A second instance finds the first one's window by its title and asks it to show
@@ -187,7 +186,7 @@ namespace jalvivik.client
             string reservedShortcutFilename = ConfigHelper.GetConfig("ReservedPath.ShortcutName", "冲印泡泡-不印目录.lnk");
             // A configured name without the extension gets one, compared ignoring case, e.g.
             // "Reserved" becomes "Reserved.lnk".
-            if (!reservedShortcutFilename.EndsWith(".lnk", system::StringComparison.InvariantCultureIgnoreCase))
+            if (!reservedShortcutFilename.EndsWith(".lnk", StringComparison.InvariantCultureIgnoreCase))
             {
                 reservedShortcutFilename += ".lnk";
             }
@@ -214,7 +213,7 @@ namespace jalvivik.client
                 WorkingDirectory = reservedPath,
                 IconPath = Path.Combine(Application.StartupPath, "icons\\reserved.ico"),
                 IconIndex = 0,
-                WindowStyle = system::Diagnostics.ProcessWindowStyle.Normal
+                WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
             };
             reservedShortcut.Save();
 
@@ -223,7 +222,7 @@ namespace jalvivik.client
 
             //2、创建“订单”快捷方式
             string ordersShortcutFilename = ConfigHelper.GetConfig("OrdersPath.ShortcutName", "冲印泡泡-订单目录.lnk");
-            if (!ordersShortcutFilename.EndsWith(".lnk", system::StringComparison.InvariantCultureIgnoreCase))
+            if (!ordersShortcutFilename.EndsWith(".lnk", StringComparison.InvariantCultureIgnoreCase))
             {
                 ordersShortcutFilename += ".lnk";
             }
@@ -247,7 +246,7 @@ namespace jalvivik.client
                 WorkingDirectory = ordersPath,
                 IconPath = Path.Combine(Application.StartupPath, "icons\\orders.ico"),
                 IconIndex = 0,
-                WindowStyle = system::Diagnostics.ProcessWindowStyle.Normal
+                WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
             };
             ordersShortcut.Save();
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using system = System;
 using System.IO;
 using jalvivik.client.Model;
 
@@ -136,7 +135,7 @@ namespace jalvivik.client.Manager
             {
                 // 保存不印的照片
                 string reservedRootDir = Path.Combine(
-                    system::Windows.Forms.Application.StartupPath,
+                    System.Windows.Forms.Application.StartupPath,
                     "Reserved");
                 // "N" gives the 32 hex digits without dashes.
                 string curReservedDir = Path.Combine(reservedRootDir, string.Format("{0:N}", orderId));

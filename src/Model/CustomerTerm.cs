@@ -1,11 +1,11 @@
-using system = System;
+using System;
 
 namespace jalvivik.client.Model
 {
     /// <summary>
     /// Plain serializable data; neither value is checked.
     /// </summary>
-    [system::Serializable]
+    [Serializable]
     public class CustomerTerm
     {
         public decimal Balance { get; set; }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using system = System;
 using jalvivik.client.Manager;
 using jalvivik.client.Model;
 using jalvivik.client.Utils;
@@ -31,7 +30,7 @@ namespace jalvivik.client.Model
 
         public FileInfo SourceFileInfo { get; set; }
 
-        public system::IO.FileInfo FileInfo { get; set; }
+        public FileInfo FileInfo { get; set; }
 
         public int Sequence { get; set; }
 

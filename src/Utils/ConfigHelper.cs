@@ -1,5 +1,5 @@
-using system = System;
-using config = System.Configuration;
+using System;
+using System.Configuration;
 
 namespace jalvivik.client.Utils
 {
@@ -14,7 +14,7 @@ namespace jalvivik.client.Utils
             string v = null;
             try
             {
-                v = config.ConfigurationManager.AppSettings[key];
+                v = ConfigurationManager.AppSettings[key];
             }
             catch
             {
@@ -44,9 +44,9 @@ namespace jalvivik.client.Utils
             {
                 try
                 {
-                    state = system::Boolean.Parse(value);
+                    state = bool.Parse(value);
                 }
-                catch (system::FormatException){}
+                catch (FormatException){}
             }
             return state;
         }
@@ -59,7 +59,7 @@ namespace jalvivik.client.Utils
                 return defautValue;
             }
             bool result;
-            if (system::Boolean.TryParse(str, out result))
+            if (bool.TryParse(str, out result))
             {
                 return result;
             }
