@@ -941,7 +941,7 @@ namespace jalvivik.client
             {
                 this.lvOrders.Items.Add(new ListViewItem(new string[] { order.OrderName, GetUploadStateText(order.UploadState), order.UploadedPercentProgress + "%", order.TotalPhotoSizeString }));
             }
-            this.lblUploadingOrders.Text = string.Format("正在上传的订单：{0}", this.orderManager.UpladingOrderCount);
+            this.lblUploadingOrders.Text = string.Format("正在上传的订单：{0}", this.orderManager.UploadingOrderCount);
             this.lblOrderItems.Text = string.Format("已上传照片：{0}/{1}（{2}%）", this.orderManager.UploadedOrderItemCount, this.orderManager.TotalOrderItemCount, this.orderManager.UploadedOrderItemPercentProgress);
             this.lblBytes.Text = string.Format("已上传字节：{0}/{1}", this.orderManager.UploadedByteSize, this.orderManager.TotalByteSize);
             this.lblPendExpend.Text = string.Format("未完成订单金额：{0:F2} 元", this.orderManager.PendOrdersExpend);

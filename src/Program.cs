@@ -63,7 +63,7 @@ namespace jalvivik.client
             TryRestoreFlashFile();
 
             // 创建快捷方式
-            TryCreateDesktopShortcutsAndQuickLauchers(reservedPath, ordersPath);
+            TryCreateDesktopShortcutsAndQuickLaunchers(reservedPath, ordersPath);
 
             Application.EnableVisualStyles();
             // This must be called before the first window is created, so it stays ahead of
@@ -145,7 +145,7 @@ namespace jalvivik.client
         /// <summary>
         /// Icons are written only when missing, but both shortcuts are saved again on every start.
         /// </summary>
-        static void TryCreateDesktopShortcutsAndQuickLauchers(string reservedPath, string ordersPath)
+        static void TryCreateDesktopShortcutsAndQuickLaunchers(string reservedPath, string ordersPath)
         {
             string iconDir = Path.Combine(Application.StartupPath, "icons");
             if (!Directory.Exists(iconDir))

@@ -97,7 +97,7 @@ namespace jalvivik.client.Manager
             }
         }
 
-        public int UpladingOrderCount
+        public int UploadingOrderCount
         {
             get
             {

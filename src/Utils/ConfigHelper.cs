@@ -51,28 +51,28 @@ namespace jalvivik.client.Utils
             return state;
         }
 
-        public static bool GetConfigBool(string key, bool defautValue)
+        public static bool GetConfigBool(string key, bool defaultValue)
         {
             string str = GetConfig(key);
             if (string.IsNullOrEmpty(str))
             {
-                return defautValue;
+                return defaultValue;
             }
             bool result;
             if (bool.TryParse(str, out result))
             {
                 return result;
             }
-            return defautValue;
+            return defaultValue;
         }
 
         /// <summary>
         /// A missing key gives int.Parse a null, which throws and falls back like bad or
         /// overflowing text.
         /// </summary>
-        public static int GetConfigInt(string p, int defaultValue)
+        public static int GetConfigInt(string key, int defaultValue)
         {
-            string v = GetConfig(p);
+            string v = GetConfig(key);
             try
             {
                 return int.Parse(v);

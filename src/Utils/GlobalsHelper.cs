@@ -91,7 +91,7 @@ namespace jalvivik.client.Utils
 		/// <summary>
 		/// Returns null rather than throwing when the set has no table named after info.
 		/// </summary>
-		public static DataTable GetStartUpInfoSet(DataSet startUpInfoSet, StartUpInfo info)
+		public static DataTable GetStartUpInfoTable(DataSet startUpInfoSet, StartUpInfo info)
 		{
 			string tableName = info.ToString();
 			DataTable table = startUpInfoSet.Tables[tableName];
@@ -108,7 +108,7 @@ namespace jalvivik.client.Utils
 			{
 				if (_MainDevelopStore == null)
 				{
-					DataTable table = GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.DevelopStore);
+					DataTable table = GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.DevelopStore);
 					if (table != null)
 					{
 						// The main store is the single row with Branched = 0. Zero or several such
@@ -160,7 +160,7 @@ namespace jalvivik.client.Utils
 			{
 				if (_DevelopStores == null)
 				{
-					DataTable table = GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.DevelopStore);
+					DataTable table = GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.DevelopStore);
 					// A missing or empty table leaves the array null rather than empty, and the
 					// next read tries again.
 					if (table != null && table.Rows.Count > 0)
@@ -182,7 +182,7 @@ namespace jalvivik.client.Utils
 			{
 				if (_Customer == null)
 				{
-					DataTable table = GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.Customer);
+					DataTable table = GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.Customer);
 					// A customer is produced only when the table has exactly one row. In every
 					// other case null is returned and the next read retries.
 					if (table != null && table.Rows.Count == 1)
@@ -203,7 +203,7 @@ namespace jalvivik.client.Utils
 			{
 				if (_StorageHosts == null)
 				{
-					DataTable table = GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.StorageHost);
+					DataTable table = GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.StorageHost);
 					_StorageHosts = new List<StorageHost>(CollectionHelper.ConvertTo<StorageHost>(table));
 				}
 				return _StorageHosts;
@@ -270,7 +270,7 @@ namespace jalvivik.client.Utils
 		/// </summary>
 		public static DataTable GetPhotoSpecTable()
 		{
-			return GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.PhotoSpec);
+			return GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.PhotoSpec);
 		}
 
 		/// <summary>
@@ -287,18 +287,18 @@ namespace jalvivik.client.Utils
 		/// <summary>
 		/// 获取指定ID的洗印规格
 		/// </summary>
-		public static PhotoSpec GetPhotoSpec(int photSpecId)
+		public static PhotoSpec GetPhotoSpec(int photoSpecId)
 		{
 			DataTable table = GetPhotoSpecTable();
 
 			// Exactly one matching row is required. No match or duplicates both throw.
-			DataRow[] rows = table.Select("PhotoSpecId = " + photSpecId);
+			DataRow[] rows = table.Select("PhotoSpecId = " + photoSpecId);
 			if (rows.Length == 1)
 			{
 				return CollectionHelper.CreateItem<PhotoSpec>(rows[0]);
 			}
 
-			throw new ArgumentException("photoSpecId:" + photSpecId);
+			throw new ArgumentException("photoSpecId:" + photoSpecId);
 		}
 
 		/// <summary>
@@ -306,7 +306,7 @@ namespace jalvivik.client.Utils
 		/// </summary>
 		public static DataTable GetDevelopPriceTable()
 		{
-			return GetStartUpInfoSet(StartUpInfoSet, StartUpInfo.DevelopPrice);
+			return GetStartUpInfoTable(StartUpInfoSet, StartUpInfo.DevelopPrice);
 		}
 
         /// <summary>

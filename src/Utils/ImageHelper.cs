@@ -101,8 +101,8 @@ namespace jalvivik.client.Utils
                     height = (int)(width / ratio);
                 }
             }
-            Bitmap newBimap = new Bitmap(width, height);
-            Graphics g = Graphics.FromImage(newBimap);
+            Bitmap newBitmap = new Bitmap(width, height);
+            Graphics g = Graphics.FromImage(newBitmap);
             g.InterpolationMode = InterpolationMode.High;
             g.SmoothingMode = SmoothingMode.HighQuality;
             g.Clear(System.Drawing.Color.Transparent);
@@ -112,7 +112,7 @@ namespace jalvivik.client.Utils
                 System.Drawing.GraphicsUnit.Pixel);
             g.Dispose();
 
-            return newBimap;
+            return newBitmap;
 
         }
 
