@@ -34,7 +34,7 @@ namespace jalvivik.client
             int width = img.Width;
             int height = img.Height;
             //原始宽高比
-            double _aspectWh = (double)width / (double)height;
+            double aspectWh = (double)width / height;
             // For example, 4000x3000 (aspect 1.333) gives 268x201, and 4000x2000 gives 268x134. A
             // 1000x1000 image first gives 268x268, and its height then caps it at 201x201.
             int tw = 0, th = 0;
@@ -42,26 +42,26 @@ namespace jalvivik.client
             {
                 //以宽为准
                 tw = w;
-                th = (int)((double)tw / _aspectWh);
+                th = (int)(tw / aspectWh);
                 if (th > h)
                 {
                     th = h;
-                    tw = (int)((double)th * _aspectWh);
+                    tw = (int)(th * aspectWh);
                 }
             }
             else
             {
                 //以高为准
                 th = h;
-                tw = (int)((double)th * _aspectWh);
+                tw = (int)(th * aspectWh);
                 if (tw > w)
                 {
-                    th = (int)((double)tw / _aspectWh);
+                    th = (int)(tw / aspectWh);
                 }
             }
 
             // For the 4000-wide example this gives 268/4000 = 0.067.
-            ScaleNumber = (double)tw / (double)width; //待会需要ScaleBitmap比例
+            ScaleNumber = (double)tw / width; //待会需要ScaleBitmap比例
             Bitmap bm = new Bitmap(tw, th);
             Graphics grc = Graphics.FromImage(bm);
             grc.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
