@@ -302,10 +302,10 @@ namespace jalvivik.client
             // A non-empty Sign marks a successful login.
             if (!string.IsNullOrEmpty(GlobalsHelper.Sign))
             {
-                bool miniShow = jalvivik.client.Properties.Settings.Default.MiniFormNotNextShow;//启动时是否不显示迷你栏
+                bool miniNotShow = jalvivik.client.Properties.Settings.Default.MiniFormNotNextShow;//启动时是否不显示迷你栏
                 // When the "not next time" setting is true, no MiniForm is built and MainForm
                 // receives null.
-                if (!miniShow)//显示迷你栏
+                if (!miniNotShow)//显示迷你栏
                 {
                     MiniForm = new MiniForm();
 

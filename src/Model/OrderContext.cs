@@ -58,8 +58,8 @@ namespace jalvivik.client.Model
                 }
                 else
                 {
-                    bool alreadyExist = OrderItems.TrueForAll((item) => item.UpdateState == UploadState.Finished);
-                    if (alreadyExist)
+                    bool allFinished = OrderItems.TrueForAll((item) => item.UpdateState == UploadState.Finished);
+                    if (allFinished)
                     {
                         _UploadState = UploadState.Finished;
                     }

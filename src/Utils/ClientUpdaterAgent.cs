@@ -120,8 +120,8 @@ namespace jalvivik.client.Utils
             XmlDocument verDoc = new XmlDocument();
             verDoc.Load(localPath);
 
-            XmlNode rVersionNumberNode = verDoc.SelectSingleNode("//Version/versionNumber");
-            if (rVersionNumberNode == null || !long.TryParse(rVersionNumberNode.InnerText, out localVersion)) return 0;
+            XmlNode versionNumberNode = verDoc.SelectSingleNode("//Version/versionNumber");
+            if (versionNumberNode == null || !long.TryParse(versionNumberNode.InnerText, out localVersion)) return 0;
 
             return localVersion;
         }
